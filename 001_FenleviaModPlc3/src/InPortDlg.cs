@@ -43,26 +43,7 @@ namespace Fenlevia.Mod.Plc3
             // отынем данные из контроллера
             try
             {
-                // Server and port may name a document property, in which case the property value
-                // is used. A non-numeric port makes Convert.ToInt32 throw, which ends in the catch
-                // below.
-                string server = XmlHelper.GetParam(xmlPs, "server");
-                if (_doc.IsPropertyAvailable(server))
-                {
-                    server = _doc.GetPropertyValue(server);
-                }
-                string strPort = XmlHelper.GetParam(xmlPs, "port");
-                int intPort = 0;
-                if (_doc.IsPropertyAvailable(strPort))
-                {
-                    intPort = Convert.ToInt32(_doc.GetPropertyValue(strPort));
-                }
-                else
-                {
-                    intPort = Convert.ToInt32(strPort);
-                }
-                _adsClient = new Handler();
-                _adsClient.Open(server, intPort);
+                _adsClient = OpenClient(_doc, xmlPs);
                 _symbolManager = new SymbolManager(_adsClient);
             }
             catch (Exception)
@@ -159,6 +140,35 @@ namespace Fenlevia.Mod.Plc3
             variableView.Model = _model;
 
             FormStateHandler.Restore(this, "Fenlevia.Mod.Plc3.InPortDlg");
+        }
+
+        /// <summary>
+        /// Opens the controller named by the block's server and port params. OutPsDlg connects
+        /// the same way.
+        /// </summary>
+        internal static Handler OpenClient(Document doc, XmlElement xmlPs)
+        {
+            // Server and port may name a document property, in which case the property value
+            // is used. A non-numeric port makes Convert.ToInt32 throw, which ends in the
+            // caller's catch.
+            string server = XmlHelper.GetParam(xmlPs, "server");
+            if (doc.IsPropertyAvailable(server))
+            {
+                server = doc.GetPropertyValue(server);
+            }
+            string strPort = XmlHelper.GetParam(xmlPs, "port");
+            int intPort = 0;
+            if (doc.IsPropertyAvailable(strPort))
+            {
+                intPort = Convert.ToInt32(doc.GetPropertyValue(strPort));
+            }
+            else
+            {
+                intPort = Convert.ToInt32(strPort);
+            }
+            Handler client = new Handler();
+            client.Open(server, intPort);
+            return client;
         }
 
         /// <summary>

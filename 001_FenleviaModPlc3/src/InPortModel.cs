@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Fenlevia.Utils;
-using Fenlevia.Visual.Tree;
+using Tree = Fenlevia.Visual.Tree.Tree;
 using Plc3.Ga.Client;
 
 namespace Fenlevia.Mod.Plc3
