@@ -134,7 +134,7 @@ namespace Fenlevia.Mod.Plc3
                     return new VariableInfo(this, _variable, childMemInfo, childPath);
                 }
 
-                return GetFirstSymbol(childMemInfo, _variable.ChildAt(0));
+                return GetSymbolAt(childMemInfo, _variable, 0);
             }
         }
 
@@ -158,9 +158,9 @@ namespace Fenlevia.Mod.Plc3
                     childPath.Add(dim.From + index);
 
                     childMemInfo.Size = ArrayDimSize(_variable, childPath.Count);
-                    // This adds the full offset from the array start for every index in the path,
-                    // not just the last one.
-                    childMemInfo.Offset += ElementOffsetByPath(childPath);
+                    // The offset already holds the earlier indices, so only this level's steps are
+                    // added.
+                    childMemInfo.Offset += childMemInfo.Size * (uint)index;
 
                     return new VariableInfo(this, _variable, childMemInfo, childPath);
                 }
@@ -460,7 +460,7 @@ namespace Fenlevia.Mod.Plc3
             for (int i = 0; i < _variable.Dimensions; i++)
             {
                 Dimension index = _variable.DimensionAt(i);
-                ret += "[" + index.From + ".." + index.To + ",";
+                ret += (i == 0 ? "[" : "") + index.From + ".." + index.To + ",";
             }
 
             ret = ret.TrimEnd(',');
