@@ -210,7 +210,6 @@ namespace Fenlevia.Mod.Plc3
             {
                 return;
             }
-            DialogResult = DialogResult.OK;
 
 
             //создаем список, отражающий, какие сигналы выводятся
@@ -265,7 +264,8 @@ namespace Fenlevia.Mod.Plc3
             }
 
             _doc.Modified = true;
-            
+            // Set last: under Mono, setting it closes the dialog, and with it the client, at once.
+            DialogResult = DialogResult.OK;
             Close();
         }
 
