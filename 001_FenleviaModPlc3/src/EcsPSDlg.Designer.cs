@@ -35,7 +35,8 @@ namespace Fenlevia.Mod.Plc3
             // table: one row a field, its label on the left
             // 
             this.table.ColumnCount = 2;
-            this.table.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.table.AutoSize = true;
+            this.table.Dock = System.Windows.Forms.DockStyle.Top;
             this.table.Padding = new System.Windows.Forms.Padding(6);
             string[] labels = { Resource.LabelName, Resource.LabelCard, Resource.LabelChannel, Resource.LabelVendor,
                 Resource.LabelProduct, Resource.LabelRevision, Resource.LabelSerial };
