@@ -255,23 +255,19 @@ int Plc3GaClient_start(Client *c) { return request(c, "START") ? ERROR_NONE : ER
 
 int Plc3GaClient_stop(Client *c) { return request(c, "STOP") ? ERROR_NONE : ERROR_FAILED; }
 
-const char *Plc3GaClient_deviceName(Client *c)
+/* Asks the controller for a line of text, kept in buffer until the next such question. */
+static const char *ask_text(Client *c, const char *question, char *buffer, size_t size)
 {
-    char *answer = request(c, "NAME");
+    char *answer = request(c, question);
     if (!answer)
         return NULL;
-    snprintf(c->name, sizeof c->name, "%s", answer);
-    return c->name;
+    snprintf(buffer, size, "%s", answer);
+    return buffer;
 }
 
-const char *Plc3GaClient_deviceVersion(Client *c)
-{
-    char *answer = request(c, "VERSION");
-    if (!answer)
-        return NULL;
-    snprintf(c->version, sizeof c->version, "%s", answer);
-    return c->version;
-}
+const char *Plc3GaClient_deviceName(Client *c) { return c ? ask_text(c, "NAME", c->name, sizeof c->name) : NULL; }
+
+const char *Plc3GaClient_deviceVersion(Client *c) { return c ? ask_text(c, "VERSION", c->version, sizeof c->version) : NULL; }
 
 int Plc3GaClient_deviceStatus(Client *c)
 {
