@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Linq;
@@ -137,10 +136,15 @@ namespace Plc3.Tests
         public void Export_writes_the_pair_as_EtherCAT_info()
         {
             Wire();
-            string file = Path.GetTempFileName();
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
             try
             {
-                typeof(EcsPS).GetMethod("ExportConfigToESI", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_in, new object[] { file });
+                Ui.Run(() => Ui.ClickMenu(_in, Resource.MenuExportConfig), save =>
+                {
+                    // Mono's save dialog: the file name box is its second plain combo box.
+                    save.Controls.Cast<Control>().Where(c => c.GetType() == typeof(ComboBox)).ElementAt(1).Text = file;
+                    save.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                });
                 XElement device = XDocument.Load(file).Root.Element("Descriptions").Element("Devices").Element("Device");
 
                 Assert.Equal("#xE0000044", XDocument.Load(file).Root.Element("Vendor").Element("Id").Value);

@@ -52,7 +52,7 @@ namespace Plc3.Tests
     /// <summary>
     /// Acts on the modal forms that a call opens, as a user would: a timer on the modal message
     /// loop hands each newly shown form, in turn, to the next step. A form a step leaves open is
-    /// closed after it.
+    /// closed after it, and so is a form no step expects.
     /// </summary>
     public static class Ui
     {
@@ -65,11 +65,13 @@ namespace Plc3.Tests
                 timer.Tick += (sender, e) =>
                 {
                     Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && !seen.Contains(f));
-                    if (form == null || seen.Count >= steps.Length)
+                    if (form == null)
                         return;
                     seen.Add(form);
                     try
                     {
+                        if (seen.Count > steps.Length)
+                            throw new InvalidOperationException("Unexpected form: " + form.Text);
                         steps[seen.Count - 1](form);
                     }
                     catch (Exception ex)
