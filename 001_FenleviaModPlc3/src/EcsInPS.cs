@@ -183,18 +183,6 @@ namespace Fenlevia.Mod.Plc3
             }
         }
 
-        protected override void OnProperties(object sender, EventArgs e)
-        {
-            EcsPSDlg dlg = new EcsPSDlg(XmlRep);
-            if (dlg.ShowDialog() == DialogResult.OK)
-            {
-                // The block caption follows the name parameter edited in the dialog.
-                Text = XmlHelper.GetParam(XmlRep, "name");
-                Document.Modified = true;
-                UpdateAllPSData();
-            }
-        }
-
         public override void OnHelpRequested()
         {
 

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Collections.Generic;
 
 using Fenlevia.Scheme.Sdk;
-using System.Windows.Forms;
 using Fenlevia.Utils;
 
 namespace Fenlevia.Mod.Plc3
@@ -83,22 +82,6 @@ namespace Fenlevia.Mod.Plc3
                 string msg = string.Format(Resource.MaxDataSizeErr, Text);
                 valInfoList.Add(new ValidationInfo(msg, ValidationInfo.InfoType.Error));
             }
-        }
-
-        protected override void OnProperties(object sender, EventArgs e)
-        {
-            EcsPSDlg dlg = new EcsPSDlg(XmlRep);
-            if (dlg.ShowDialog() == DialogResult.OK)
-            {
-                Text = XmlHelper.GetParam(XmlRep, "name");
-                Document.Modified = true;
-                UpdateAllPSData();
-            }
-        }
-
-        public override void OnHelpRequested()
-        {
-
         }
 
         #endregion

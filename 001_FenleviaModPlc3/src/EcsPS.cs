@@ -133,6 +133,22 @@ namespace Fenlevia.Mod.Plc3
         }
         
         /// <summary>
+        /// Both sides edit their name and identity in the same dialog; OK copies the identity to
+        /// the partner.
+        /// </summary>
+        protected override void OnProperties(object sender, EventArgs e)
+        {
+            EcsPSDlg dlg = new EcsPSDlg(XmlRep);
+            if (dlg.ShowDialog() == DialogResult.OK)
+            {
+                // The block caption follows the name parameter edited in the dialog.
+                Text = XmlHelper.GetParam(XmlRep, "name");
+                Document.Modified = true;
+                UpdateAllPSData();
+            }
+        }
+
+        /// <summary>
         /// Cancelling the dialog writes nothing.
         /// </summary>
         protected void OnExportConfig(object sender, EventArgs e)
