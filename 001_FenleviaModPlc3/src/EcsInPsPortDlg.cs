@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -54,10 +53,15 @@ namespace Fenlevia.Mod.Plc3
                 XmlHelper.SetParamNumber(signal, "valueDataType", "uint8_t", (int)dataType);
                 kept.Add(signal);
             }
-            foreach (XmlElement signalRef in _signalList.ChildNodes.Cast<XmlElement>().ToList())
+            for (int i = 0; i < _signalList.ChildNodes.Count; i++)
             {
+                XmlElement signalRef = (XmlElement)_signalList.ChildNodes[i];
                 if (!kept.Contains(_doc.GetSignal(signalRef)))
+                {
                     _doc.RemoveXmlObject(signalRef);
+                    // The next child moves into index i.
+                    i--;
+                }
             }
             DialogResult = DialogResult.OK;
             Close();

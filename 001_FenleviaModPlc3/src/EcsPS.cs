@@ -81,6 +81,7 @@ namespace Fenlevia.Mod.Plc3
 
                 case SignalDataType.Byte:
                 case SignalDataType.UInt8:
+                case SignalDataType.Int8:
                     return 8;
 
                 case SignalDataType.Int16:

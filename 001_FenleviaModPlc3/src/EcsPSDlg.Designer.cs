@@ -18,6 +18,13 @@ namespace Fenlevia.Mod.Plc3
         private void InitializeComponent()
         {
             this.table = new System.Windows.Forms.TableLayoutPanel();
+            this.labelName = new System.Windows.Forms.Label();
+            this.labelCard = new System.Windows.Forms.Label();
+            this.labelChannel = new System.Windows.Forms.Label();
+            this.labelVendor = new System.Windows.Forms.Label();
+            this.labelProduct = new System.Windows.Forms.Label();
+            this.labelRevision = new System.Windows.Forms.Label();
+            this.labelSerial = new System.Windows.Forms.Label();
             this.name = new System.Windows.Forms.TextBox();
             this.card = new System.Windows.Forms.NumericUpDown();
             this.channel = new System.Windows.Forms.NumericUpDown();
@@ -38,21 +45,104 @@ namespace Fenlevia.Mod.Plc3
             this.table.AutoSize = true;
             this.table.Dock = System.Windows.Forms.DockStyle.Top;
             this.table.Padding = new System.Windows.Forms.Padding(6);
-            string[] labels = { Resource.LabelName, Resource.LabelCard, Resource.LabelChannel, Resource.LabelVendor,
-                Resource.LabelProduct, Resource.LabelRevision, Resource.LabelSerial };
-            System.Windows.Forms.Control[] fields = { this.name, this.card, this.channel, this.vendor, this.product, this.revision, this.serial };
-            string[] names = { "name", "card", "channel", "vendor", "product", "revision", "serial" };
-            for (int i = 0; i < fields.Length; i++)
-            {
-                System.Windows.Forms.Label label = new System.Windows.Forms.Label();
-                label.AutoSize = true;
-                label.Anchor = System.Windows.Forms.AnchorStyles.Left;
-                label.Text = labels[i];
-                fields[i].Name = names[i];
-                fields[i].Width = 200;
-                this.table.Controls.Add(label, 0, i);
-                this.table.Controls.Add(fields[i], 1, i);
-            }
+            this.table.Controls.Add(this.labelName, 0, 0);
+            this.table.Controls.Add(this.name, 1, 0);
+            this.table.Controls.Add(this.labelCard, 0, 1);
+            this.table.Controls.Add(this.card, 1, 1);
+            this.table.Controls.Add(this.labelChannel, 0, 2);
+            this.table.Controls.Add(this.channel, 1, 2);
+            this.table.Controls.Add(this.labelVendor, 0, 3);
+            this.table.Controls.Add(this.vendor, 1, 3);
+            this.table.Controls.Add(this.labelProduct, 0, 4);
+            this.table.Controls.Add(this.product, 1, 4);
+            this.table.Controls.Add(this.labelRevision, 0, 5);
+            this.table.Controls.Add(this.revision, 1, 5);
+            this.table.Controls.Add(this.labelSerial, 0, 6);
+            this.table.Controls.Add(this.serial, 1, 6);
+            // 
+            // labelName
+            // 
+            this.labelName.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.labelName.AutoSize = true;
+            this.labelName.Name = "labelName";
+            this.labelName.Text = Resource.LabelName;
+            // 
+            // name
+            // 
+            this.name.Name = "name";
+            this.name.Width = 200;
+            // 
+            // labelCard
+            // 
+            this.labelCard.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.labelCard.AutoSize = true;
+            this.labelCard.Name = "labelCard";
+            this.labelCard.Text = Resource.LabelCard;
+            // 
+            // card
+            // 
+            this.card.Name = "card";
+            this.card.Width = 200;
+            // 
+            // labelChannel
+            // 
+            this.labelChannel.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.labelChannel.AutoSize = true;
+            this.labelChannel.Name = "labelChannel";
+            this.labelChannel.Text = Resource.LabelChannel;
+            // 
+            // channel
+            // 
+            this.channel.Name = "channel";
+            this.channel.Width = 200;
+            // 
+            // labelVendor
+            // 
+            this.labelVendor.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.labelVendor.AutoSize = true;
+            this.labelVendor.Name = "labelVendor";
+            this.labelVendor.Text = Resource.LabelVendor;
+            // 
+            // vendor
+            // 
+            this.vendor.Name = "vendor";
+            this.vendor.Width = 200;
+            // 
+            // labelProduct
+            // 
+            this.labelProduct.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.labelProduct.AutoSize = true;
+            this.labelProduct.Name = "labelProduct";
+            this.labelProduct.Text = Resource.LabelProduct;
+            // 
+            // product
+            // 
+            this.product.Name = "product";
+            this.product.Width = 200;
+            // 
+            // labelRevision
+            // 
+            this.labelRevision.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.labelRevision.AutoSize = true;
+            this.labelRevision.Name = "labelRevision";
+            this.labelRevision.Text = Resource.LabelRevision;
+            // 
+            // revision
+            // 
+            this.revision.Name = "revision";
+            this.revision.Width = 200;
+            // 
+            // labelSerial
+            // 
+            this.labelSerial.Anchor = System.Windows.Forms.AnchorStyles.Left;
+            this.labelSerial.AutoSize = true;
+            this.labelSerial.Name = "labelSerial";
+            this.labelSerial.Text = Resource.LabelSerial;
+            // 
+            // serial
+            // 
+            this.serial.Name = "serial";
+            this.serial.Width = 200;
             // 
             // flowLayoutPanel1
             // 
@@ -90,6 +180,13 @@ namespace Fenlevia.Mod.Plc3
         #endregion
 
         private System.Windows.Forms.TableLayoutPanel table;
+        private System.Windows.Forms.Label labelName;
+        private System.Windows.Forms.Label labelCard;
+        private System.Windows.Forms.Label labelChannel;
+        private System.Windows.Forms.Label labelVendor;
+        private System.Windows.Forms.Label labelProduct;
+        private System.Windows.Forms.Label labelRevision;
+        private System.Windows.Forms.Label labelSerial;
         private System.Windows.Forms.TextBox name;
         private System.Windows.Forms.NumericUpDown card;
         private System.Windows.Forms.NumericUpDown channel;

@@ -23,7 +23,6 @@ namespace Fenlevia.Mod.Plc3
             this.server = new System.Windows.Forms.TextBox();
             this.labelPort = new System.Windows.Forms.Label();
             this.port = new System.Windows.Forms.TextBox();
-            this.connectsTo = new System.Windows.Forms.Label();
             this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel();
             this.cancel = new System.Windows.Forms.Button();
             this.ok = new System.Windows.Forms.Button();
@@ -44,17 +43,12 @@ namespace Fenlevia.Mod.Plc3
             this.server.Location = new System.Drawing.Point(90, 38);
             this.server.Name = "server";
             this.server.Size = new System.Drawing.Size(220, 20);
-            this.server.TextChanged += new System.EventHandler(this.OnAddressChanged);
             this.labelPort.AutoSize = true;
             this.labelPort.Location = new System.Drawing.Point(12, 67);
             this.labelPort.Text = Resource.LabelPort;
             this.port.Location = new System.Drawing.Point(90, 64);
             this.port.Name = "port";
             this.port.Size = new System.Drawing.Size(220, 20);
-            this.port.TextChanged += new System.EventHandler(this.OnAddressChanged);
-            this.connectsTo.AutoSize = true;
-            this.connectsTo.Location = new System.Drawing.Point(87, 92);
-            this.connectsTo.Name = "connectsTo";
             // 
             // flowLayoutPanel1
             // 
@@ -74,14 +68,13 @@ namespace Fenlevia.Mod.Plc3
             // 
             this.AcceptButton = this.ok;
             this.CancelButton = this.cancel;
-            this.ClientSize = new System.Drawing.Size(324, 150);
+            this.ClientSize = new System.Drawing.Size(324, 130);
             this.Controls.Add(this.labelName);
             this.Controls.Add(this.name);
             this.Controls.Add(this.labelServer);
             this.Controls.Add(this.server);
             this.Controls.Add(this.labelPort);
             this.Controls.Add(this.port);
-            this.Controls.Add(this.connectsTo);
             this.Controls.Add(this.flowLayoutPanel1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
@@ -102,7 +95,6 @@ namespace Fenlevia.Mod.Plc3
         private System.Windows.Forms.TextBox server;
         private System.Windows.Forms.Label labelPort;
         private System.Windows.Forms.TextBox port;
-        private System.Windows.Forms.Label connectsTo;
         private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel1;
         private System.Windows.Forms.Button cancel;
         private System.Windows.Forms.Button ok;

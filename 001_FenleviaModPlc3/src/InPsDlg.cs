@@ -25,20 +25,6 @@ namespace Fenlevia.Mod.Plc3
             port.Text = XmlHelper.GetParam(xmlPs, "port");
         }
 
-        /// <summary>
-        /// Server and port may name a document property; the label shows the address that
-        /// InPortDlg will then connect to.
-        /// </summary>
-        private void OnAddressChanged(object sender, EventArgs e)
-        {
-            connectsTo.Text = String.Format(Resource.ConnectsTo, Resolve(server.Text), Resolve(port.Text));
-        }
-
-        private string Resolve(string value)
-        {
-            return _doc.IsPropertyAvailable(value) ? _doc.GetPropertyValue(value) : value;
-        }
-
         private void OnOKClick(object sender, EventArgs e)
         {
             XmlHelper.SetParam(_xmlPS, "name", "string", name.Text);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using Plc3.Ga.Client;
@@ -92,8 +91,14 @@ namespace Fenlevia.Mod.Plc3
 
         private List<XmlElement> SignalTypeMaps()
         {
-            return _xmlPS.ChildNodes.OfType<XmlElement>()
-                .Where(param => param.GetAttribute("name") == "signalTypeMap").ToList();
+            List<XmlElement> maps = new List<XmlElement>();
+            foreach (XmlNode node in _xmlPS.ChildNodes)
+            {
+                XmlElement param = node as XmlElement;
+                if (param != null && param.GetAttribute("name") == "signalTypeMap")
+                    maps.Add(param);
+            }
+            return maps;
         }
 
         private OutItem SelectedItem()

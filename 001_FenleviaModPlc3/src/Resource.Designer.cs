@@ -148,15 +148,6 @@ namespace Fenlevia.Mod.Plc3 {
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Connects to {0}:{1}.
-        /// </summary>
-        internal static string ConnectsTo {
-            get {
-                return ResourceManager.GetString("ConnectsTo", resourceCulture);
-            }
-        }
-        
         internal static global::System.Drawing.Bitmap EcsImg {
             get {
                 object obj = ResourceManager.GetObject("EcsImg", resourceCulture);

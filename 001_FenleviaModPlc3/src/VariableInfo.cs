@@ -382,6 +382,7 @@ namespace Fenlevia.Mod.Plc3
                 case DataType.ADST_STRUCT:
                 case DataType.ADST_FB_INSTANCE:
                     Variable child = firstChild.ChildAt(0);
+                    childMemInfo.Offset += child.Offset;
                     childMemInfo.Size = child.Size;
                     return new VariableInfo(this, child, childMemInfo);
                 case DataType.ADST_ARRAYOFSTRUCT:

@@ -212,6 +212,7 @@ namespace Fenlevia.Scheme.Sdk
             station.Document = this;
             station.Site = Site;
             station.OnLoadResources();
+            station.Text = XmlHelper.GetParam(xmlRep, "name");
             station.OnLoadXml();
         }
 

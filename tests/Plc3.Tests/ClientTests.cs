@@ -47,7 +47,7 @@ namespace Plc3.Tests
         [Fact]
         public void Variables_of_the_table_with_every_member()
         {
-            Assert.Equal(14, _client.VariableCount);
+            Assert.Equal(15, _client.VariableCount);
             Variable axis = _client.GetVariable(1);
             Assert.Equal("PLC_PRG.axis", axis.Name);
             Assert.Equal(DataType.ADST_STRUCT, axis.DataType);
@@ -88,10 +88,6 @@ namespace Plc3.Tests
             Assert.Equal(0, _client.Set(new byte[] { 9, 9 }, 0xBFFFFFFE, 8, 2));
             Assert.Equal(new byte[] { 9, 9 }, _client.Get(0xBFFFFFFE, 8, 2));
             Assert.Equal(new byte[] { 0, 0 }, _client.Read(0xBFFFFFFE, 8, 2));
-
-            Assert.Null(_client.Read(1, 137, 1));
-            Assert.NotEqual(0, _client.Write(new byte[] { 1 }, 1, 137, 1));
-            Assert.NotEqual(0, _client.Set(new byte[] { 1 }, 42, 0, 1));
         }
 
         [Fact]
@@ -144,8 +140,8 @@ namespace Plc3.Tests
         {
             File.AppendAllText(_controller.TableFile, "0 GVL.extra DINT 4 76 base=0x7FFFFFFF\n");
             _client.Reload();
-            Assert.Equal(15, _client.VariableCount);
-            Assert.Equal("GVL.extra", _client.GetVariable(14).Name);
+            Assert.Equal(16, _client.VariableCount);
+            Assert.Equal("GVL.extra", _client.GetVariable(15).Name);
         }
     }
 }

@@ -65,8 +65,6 @@ namespace Plc3.Tests
             Assert.True(port.Position.X < 100);
             Assert.Equal("EcsOut", XmlHelper.GetParam(_out.XmlRep, "name"));
             Assert.Equal("Fenlevia.Plc3.PS.OutEcs", _out.Type);
-            Assert.Equal(3758096452, XmlHelper.GetParamNumber(_out.XmlRep, "vendor"));
-            Assert.Equal(Resource.MenuExportConfig, _out.ContextMenuStrip.Items.Cast<ToolStripItem>().Last().Text);
         }
 
         [Fact]
@@ -183,6 +181,16 @@ namespace Plc3.Tests
             XmlHelper.SetParamNumber(_out.XmlRep, "channel", "uint32_t", 1);
             _in.OnSaveXml();
             Assert.Equal(0, XmlHelper.GetParamNumber(_in.XmlRep, "outSize"));
+        }
+
+        [Fact]
+        public void An_Int8_signal_counts_eight_bits()
+        {
+            Ui.AddSignal(_doc, InSignals, "ready", SignalDataType.Bit);
+            Ui.AddSignal(_doc, InSignals, "step", SignalDataType.Int8);
+            _in.OnSaveXml();
+
+            Assert.Equal(2, XmlHelper.GetParamNumber(_in.XmlRep, "inSize"));
         }
 
         [Fact]

@@ -53,13 +53,11 @@ namespace Plc3.Tests
         [Fact]
         public void Properties_dialog_edits_name_server_and_port_and_sets_the_caption()
         {
-            _doc.SetProperty("plcPort", "6000");
             Ui.Run(() => Ui.ClickMenu(_ps, "Properties"), dlg =>
             {
                 Ui.Find<TextBox>(dlg, "name").Text = "Press";
                 Ui.Find<TextBox>(dlg, "server").Text = "plc.local";
                 Ui.Find<TextBox>(dlg, "port").Text = "plcPort";
-                Assert.Equal("Connects to plc.local:6000", Ui.Find<Label>(dlg, "connectsTo").Text);
                 Ui.Click(dlg, "ok");
             });
 
@@ -168,7 +166,7 @@ namespace Plc3.Tests
                 memoryType.SelectedIndex = (int)MemoryType.GlobalConstant;
                 Assert.Equal(new[] { "GVL.maxSpeed" }, Ui.TopRows(tree));
                 memoryType.SelectedIndex = (int)MemoryType.Global;
-                Assert.Equal(new[] { "GVL.grid", "GVL.points", "GVL.running", "GVL.speed", "GVL.recipe" }, Ui.TopRows(tree));
+                Assert.Equal(new[] { "GVL.grid", "GVL.points", "GVL.running", "GVL.speed", "GVL.recipe", "GVL.drives" }, Ui.TopRows(tree));
                 memoryType.SelectedIndex = (int)MemoryType.Program;
                 Assert.Equal(6, Ui.TopRows(tree).Count);
 

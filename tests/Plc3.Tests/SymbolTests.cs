@@ -53,7 +53,7 @@ namespace Plc3.Tests
         [InlineData("GVL.points[3].b", "REAL", DataTypeId.ADST_REAL32, 4, int.MaxValue, 44)]
         [InlineData("GVL.maxSpeed", "LREAL", DataTypeId.ADST_REAL64, 8, int.MaxValue, 56)]
         [InlineData("GVL.recipe.steps[3]", "INT", DataTypeId.ADST_INT16, 2, int.MaxValue, 72)]
-        [InlineData("GVL_PERS.count", "DINT", DataTypeId.ADST_INT32, 4, -1073741826, 8)]
+        [InlineData("GVL.drives[2].cmd", "DINT", DataTypeId.ADST_INT32, 4, int.MaxValue, 104)]
         public void Walk_gives_names_types_sizes_and_offsets(string name, string type, DataTypeId datatype, int size, int group, int offset)
         {
             VariableInfo symbol = _walk[name];
