@@ -346,8 +346,8 @@ namespace Fenlevia.Mod.Plc3
                 return;
             // The combo box items must follow the order of the MemoryType values, since the index
             // is cast directly.
-            _model.MemoryTypeValue = (MemoryType)memoryType.SelectedIndex;
             UpdateActiveList(); 
+            _model.MemoryTypeValue = (MemoryType)memoryType.SelectedIndex;
             variableView.Model = null;
             variableView.Model = _model;
 

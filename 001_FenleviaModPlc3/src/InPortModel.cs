@@ -36,8 +36,8 @@ namespace Fenlevia.Mod.Plc3
 
     /// <summary>
     /// Adds every ancestor path of each active name as an empty entry, so parents of active signals
-    /// show as active too. Example: "A.B[1].C" adds "A", "A.B", "A.B[1" and "A.B[1].C". Names
-    /// without '.' or '[' add nothing.
+    /// show as active too. Example: "A.B[1].C" adds "A", "A.B", "A.B[1]" and "A.B[1].C", and
+    /// "A.G[2,3]" adds the row "A.G[2]" too. Names without '.' or '[' add nothing.
     /// </summary>
     void UpdateModel()
     {
@@ -52,7 +52,11 @@ namespace Fenlevia.Mod.Plc3
           for (int i = 1; i < list.Length; i++)
           {
             if (list[i].Contains("]"))
+            {
+              for (int c = list[i].IndexOf(','); c >= 0; c = list[i].IndexOf(',', c + 1))
+                attrList.Add(loc + "[" + list[i].Substring(0, c) + "]");
               loc += "[" + list[i];
+            }
             else
               loc += "." + list[i];
             attrList.Add(loc);
@@ -80,7 +84,11 @@ namespace Fenlevia.Mod.Plc3
     public MemoryType MemoryTypeValue
     {
       get { return _memoryType; }
-      set { _memoryType = value; }
+      set
+      {
+        _memoryType = value;
+        UpdateModel();
+      }
     }
 
     public Dictionary<String, Object> Active
@@ -185,9 +193,11 @@ namespace Fenlevia.Mod.Plc3
       // filter still applies.
       if (_active.ContainsKey(si.Name))
       {
-        // A stored XmlElement restores saved unit, comment and range. Any other value, such as the
-        // empty ancestor entries, keeps the item defaults.
+        // A stored XmlElement restores saved unit, comment and range, and stays the entry until
+        // the row is edited. An InPortItem entry hands on its values. Any other value, such as
+        // the empty ancestor entries, keeps the item defaults.
         var xmlElement = _active[si.Name] as System.Xml.XmlElement;
+        var saved = _active[si.Name] as InPortItem;
         if (xmlElement != null)
         {
           var item = new InPortItem(si, parent, _active, true);
@@ -195,6 +205,16 @@ namespace Fenlevia.Mod.Plc3
           item.Comment = XmlHelper.GetParam(xmlElement, "comment");
           item.Min = XmlHelper.GetParamDouble(xmlElement, "physMin");
           item.Max = XmlHelper.GetParamDouble(xmlElement, "physMax");
+          _active[si.Name] = xmlElement;
+          AddItem(items, item);
+        }
+        else if (saved != null)
+        {
+          var item = new InPortItem(si, parent, _active, true);
+          item.Unit = saved.Unit;
+          item.Comment = saved.Comment;
+          item.Min = saved.Min;
+          item.Max = saved.Max;
           AddItem(items, item);
         }
         else

@@ -337,8 +337,8 @@ namespace Fenlevia.Mod.Plc3
 
         /// <summary>
         /// Adds a null entry for every ancestor path of each assigned name, so parents stay visible
-        /// in assigned-only mode. For "a.b[1]" it adds "a" and "a.b". Null entries are treated as
-        /// assigned by LoadSymbol but carry no signal.
+        /// in assigned-only mode. For "a.b[1]" it adds "a" and "a.b", and for "a.g[2,3]" also the
+        /// row "a.g[2]". Null entries are treated as assigned by LoadSymbol but carry no signal.
         /// </summary>
         private void UpdateModel()
         {
@@ -355,7 +355,11 @@ namespace Fenlevia.Mod.Plc3
                 for (int i = 1; i < parts.Length; i++)
                 {
                     if (parts[i].Contains("]"))
+                    {
+                        for (int c = parts[i].IndexOf(','); c >= 0; c = parts[i].IndexOf(',', c + 1))
+                            list.Add(part + "[" + parts[i].Substring(0, c) + "]");
                         part = part + "[" + parts[i];
+                    }
                     else
                         part = part + "." + parts[i];
                     list.Add(part);

@@ -20,6 +20,10 @@ namespace Fenlevia.Mod.Plc3
             this.namePanel = new System.Windows.Forms.Panel();
             this.labelName = new System.Windows.Forms.Label();
             this.name = new System.Windows.Forms.TextBox();
+            this.labelServer = new System.Windows.Forms.Label();
+            this.server = new System.Windows.Forms.TextBox();
+            this.labelPort = new System.Windows.Forms.Label();
+            this.port = new System.Windows.Forms.TextBox();
             this.filterPanel = new System.Windows.Forms.Panel();
             this.labelFilter = new System.Windows.Forms.Label();
             this.filter = new System.Windows.Forms.TextBox();
@@ -44,12 +48,28 @@ namespace Fenlevia.Mod.Plc3
             this.namePanel.Size = new System.Drawing.Size(700, 35);
             this.namePanel.Controls.Add(this.labelName);
             this.namePanel.Controls.Add(this.name);
+            this.namePanel.Controls.Add(this.labelServer);
+            this.namePanel.Controls.Add(this.server);
+            this.namePanel.Controls.Add(this.labelPort);
+            this.namePanel.Controls.Add(this.port);
             this.labelName.AutoSize = true;
             this.labelName.Location = new System.Drawing.Point(6, 10);
             this.labelName.Text = Resource.LabelName;
             this.name.Location = new System.Drawing.Point(90, 7);
             this.name.Name = "name";
-            this.name.Size = new System.Drawing.Size(250, 20);
+            this.name.Size = new System.Drawing.Size(170, 20);
+            this.labelServer.AutoSize = true;
+            this.labelServer.Location = new System.Drawing.Point(270, 10);
+            this.labelServer.Text = Resource.LabelServer;
+            this.server.Location = new System.Drawing.Point(330, 7);
+            this.server.Name = "server";
+            this.server.Size = new System.Drawing.Size(170, 20);
+            this.labelPort.AutoSize = true;
+            this.labelPort.Location = new System.Drawing.Point(510, 10);
+            this.labelPort.Text = Resource.LabelPort;
+            this.port.Location = new System.Drawing.Point(545, 7);
+            this.port.Name = "port";
+            this.port.Size = new System.Drawing.Size(150, 20);
             // 
             // filterPanel
             // 
@@ -156,6 +176,10 @@ namespace Fenlevia.Mod.Plc3
         private System.Windows.Forms.Panel namePanel;
         private System.Windows.Forms.Label labelName;
         private System.Windows.Forms.TextBox name;
+        private System.Windows.Forms.Label labelServer;
+        private System.Windows.Forms.TextBox server;
+        private System.Windows.Forms.Label labelPort;
+        private System.Windows.Forms.TextBox port;
         private System.Windows.Forms.Panel filterPanel;
         private System.Windows.Forms.Label labelFilter;
         private System.Windows.Forms.TextBox filter;

@@ -32,6 +32,8 @@ namespace Fenlevia.Mod.Plc3
             _xmlPS = xmlPs;
             InitializeComponent();
             name.Text = XmlHelper.GetParam(xmlPs, "name");
+            server.Text = XmlHelper.GetParam(xmlPs, "server");
+            port.Text = XmlHelper.GetParam(xmlPs, "port");
             memoryType.Items.AddRange(Resource.MemoryAreas.Split('|'));
             memoryType.SelectedIndex = 0;
             if (signalList != null)
@@ -50,7 +52,7 @@ namespace Fenlevia.Mod.Plc3
             }
             catch (Exception)
             {
-                // As in InPortDlg, the dialog then opens without a model and OK does nothing.
+                // As in InPortDlg, the dialog then opens without a model; OK saves only the fields.
                 MessageBox.Show(Resource.ErrorConnect, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
@@ -74,7 +76,8 @@ namespace Fenlevia.Mod.Plc3
 
         /// <summary>
         /// Reads the block's "signalTypeMap" params, "signal id/variable name/value type", back
-        /// into the map of assigned variables.
+        /// into the map of assigned variables. Maps of a signal or a variable that is gone are
+        /// left out.
         /// </summary>
         private Dictionary<string, XmlElement> LoadAssignments()
         {
@@ -83,7 +86,7 @@ namespace Fenlevia.Mod.Plc3
             {
                 string[] map = param.InnerText.Split('/');
                 XmlElement signal = _doc.GetXmlObjectById(Convert.ToUInt32(map[0]));
-                if (signal != null)
+                if (signal != null && _symbolManager.Find(map[1]) != null)
                     assigned[map[1]] = signal;
             }
             return assigned;
@@ -128,26 +131,30 @@ namespace Fenlevia.Mod.Plc3
 
         /// <summary>
         /// Writes one "signalTypeMap" param per assigned variable in place of the earlier ones.
-        /// Ancestor entries of the map carry no signal and are left out.
+        /// Ancestor entries of the map carry no signal and are left out. Without a connection the
+        /// maps stay as they are, and name, server and port are still saved.
         /// </summary>
         private void OnOKClick(object sender, EventArgs e)
         {
-            if (_model == null)
-                return;
-            foreach (XmlElement param in SignalTypeMaps())
-                _xmlPS.RemoveChild(param);
-            foreach (KeyValuePair<string, XmlElement> pair in _model.ActiveList)
+            if (_model != null)
             {
-                if (pair.Value == null)
-                    continue;
-                OutItem item = new OutItem(_symbolManager.Find(pair.Key), _model.ActiveList, pair.Value);
-                XmlElement param = _xmlPS.OwnerDocument.CreateElement("param");
-                param.SetAttribute("name", "signalTypeMap");
-                param.SetAttribute("type", "string");
-                param.InnerText = XmlHelper.GetObjectID(pair.Value) + "/" + pair.Key + "/" + item.ValueDataType;
-                _xmlPS.AppendChild(param);
+                foreach (XmlElement param in SignalTypeMaps())
+                    _xmlPS.RemoveChild(param);
+                foreach (KeyValuePair<string, XmlElement> pair in _model.ActiveList)
+                {
+                    if (pair.Value == null)
+                        continue;
+                    OutItem item = new OutItem(_symbolManager.Find(pair.Key), _model.ActiveList, pair.Value);
+                    XmlElement param = _xmlPS.OwnerDocument.CreateElement("param");
+                    param.SetAttribute("name", "signalTypeMap");
+                    param.SetAttribute("type", "string");
+                    param.InnerText = XmlHelper.GetObjectID(pair.Value) + "/" + pair.Key + "/" + item.ValueDataType;
+                    _xmlPS.AppendChild(param);
+                }
             }
             XmlHelper.SetParam(_xmlPS, "name", "string", name.Text);
+            XmlHelper.SetParam(_xmlPS, "server", "string", server.Text);
+            XmlHelper.SetParam(_xmlPS, "port", "string", port.Text);
             _doc.Modified = true;
             DialogResult = DialogResult.OK;
             Close();

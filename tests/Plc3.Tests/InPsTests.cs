@@ -143,6 +143,81 @@ namespace Plc3.Tests
         }
 
         [Fact]
+        public void Reopening_and_OK_keep_the_shown_signals_and_so_the_OutPS_mapping()
+        {
+            Ui.Run(() => _ps.OnPortDoubleClick(OutPort), dlg =>
+            {
+                Ui.Row(Ui.Find<TreeView>(dlg, "variableView"), "PLC_PRG.axis.pos.y").Checked = true;
+                Ui.Click(dlg, "ok");
+            });
+            XmlElement y = Signal("PLC_PRG.axis.pos.y");
+            XmlHelper.SetParamDouble(y, "samplerate", "double", 100);
+            OutPS outPs = new OutPS();
+            _doc.Add(outPs);
+            _doc.Connect(OutPort, outPs.InputPorts[0]);
+            XmlHelper.SetParam(outPs.XmlRep, "signalTypeMap", "string", y.GetAttribute("id") + "/GVL.speed/3");
+
+            Ui.Run(() => _ps.OnPortDoubleClick(OutPort), dlg =>
+            {
+                Assert.True(Ui.Row(Ui.Find<TreeView>(dlg, "variableView"), "PLC_PRG.axis.pos.y").Checked);
+                Ui.Click(dlg, "ok");
+            });
+
+            Assert.Same(y, Signal("PLC_PRG.axis.pos.y"));
+            Assert.Equal(100, XmlHelper.GetParamDouble(y, "samplerate"));
+            outPs.UpdateSignalList();
+            Assert.Empty(outPs.Validate());
+        }
+
+        [Fact]
+        public void An_edited_row_keeps_its_values_after_Apply()
+        {
+            Ui.Run(() => _ps.OnPortDoubleClick(OutPort), dlg =>
+            {
+                TreeView tree = Ui.Find<TreeView>(dlg, "variableView");
+                TreeNode counter = Ui.Row(tree, "PLC_PRG.counter");
+                counter.Checked = true;
+                ((InPortItem)counter.Tag).Unit = "pcs";
+                ((InPortItem)counter.Tag).PhysMax = "100";
+                Ui.Click(dlg, "applyFilter");
+                InPortItem item = (InPortItem)Ui.Row(tree, "PLC_PRG.counter").Tag;
+                Assert.Equal("pcs", item.Unit);
+                item.Comment = "parts";
+                Ui.Click(dlg, "ok");
+            });
+
+            Assert.Equal("pcs", XmlHelper.GetParam(Signal("PLC_PRG.counter"), "unit"));
+            Assert.Equal(100, XmlHelper.GetParamDouble(Signal("PLC_PRG.counter"), "physMax"));
+            Assert.Equal("parts", XmlHelper.GetParam(Signal("PLC_PRG.counter"), "comment"));
+        }
+
+        [Fact]
+        public void The_memory_area_keeps_the_parents_of_a_checked_member()
+        {
+            Ui.Run(() => _ps.OnPortDoubleClick(OutPort), dlg =>
+            {
+                TreeView tree = Ui.Find<TreeView>(dlg, "variableView");
+                Ui.Row(tree, "PLC_PRG.axis.pos.y").Checked = true;
+                Ui.Find<CheckBox>(dlg, "activeOnly").Checked = true;
+                Ui.Find<ComboBox>(dlg, "memoryType").SelectedIndex = (int)MemoryType.Program;
+                Assert.Equal(new[] { "PLC_PRG.axis" }, Ui.TopRows(tree));
+                Assert.NotNull(Ui.Row(tree, "PLC_PRG.axis.pos.y"));
+            });
+        }
+
+        [Fact]
+        public void Active_only_reaches_a_checked_element_of_a_2D_array()
+        {
+            Ui.Run(() => _ps.OnPortDoubleClick(OutPort), dlg =>
+            {
+                TreeView tree = Ui.Find<TreeView>(dlg, "variableView");
+                Ui.Row(tree, "GVL.grid[2,3]").Checked = true;
+                Ui.Find<CheckBox>(dlg, "activeOnly").Checked = true;
+                Assert.True(Ui.Row(tree, "GVL.grid[2,3]").Checked);
+            });
+        }
+
+        [Fact]
         public void Filter_active_only_memory_area_and_copy_name_find_variables()
         {
             XmlElement active = Ui.AddSignal(_doc, OutPort.SignalList, "PLC_PRG.counter", SignalDataType.Int32);

@@ -104,15 +104,17 @@ namespace Plc3.Tests
         public void Filter_assigned_only_and_memory_area_choose_the_rows()
         {
             AddSignalTypeMap(_count.GetAttribute("id") + "/GVL.recipe.id/9");
+            AddSignalTypeMap(_speed.GetAttribute("id") + "/GVL.grid[2,3]/7");
             Ui.Run(() => Ui.ClickMenu(_ps, "Properties"), dlg =>
             {
                 TreeView tree = Ui.Find<TreeView>(dlg, "variableView");
                 Ui.Find<TextBox>(dlg, "filter").Text = "GVL.SPEED";
                 Ui.Click(dlg, "applyFilter");
-                Assert.Equal(new[] { "GVL.speed", "GVL.recipe" }, Ui.TopRows(tree));
+                Assert.Equal(new[] { "GVL.grid", "GVL.speed", "GVL.recipe" }, Ui.TopRows(tree));
                 Ui.Find<CheckBox>(dlg, "assignedOnly").Checked = true;
-                Assert.Equal(new[] { "GVL.recipe" }, Ui.TopRows(tree));
+                Assert.Equal(new[] { "GVL.grid", "GVL.recipe" }, Ui.TopRows(tree));
                 Assert.Equal("count", ((OutItem)Ui.Row(tree, "GVL.recipe.id").Tag).SignalName);
+                Assert.Equal("speed", ((OutItem)Ui.Row(tree, "GVL.grid[2,3]").Tag).SignalName);
                 Ui.Find<CheckBox>(dlg, "assignedOnly").Checked = false;
                 Ui.Find<TextBox>(dlg, "filter").Text = "";
                 Ui.Click(dlg, "applyFilter");
@@ -122,7 +124,22 @@ namespace Plc3.Tests
         }
 
         [Fact]
-        public void A_wrong_port_shows_the_connection_error_and_OK_then_does_nothing()
+        public void A_map_of_a_variable_the_controller_lacks_is_left_out()
+        {
+            AddSignalTypeMap(_count.GetAttribute("id") + "/PLC_PRG.counter/9");
+            AddSignalTypeMap(_speed.GetAttribute("id") + "/GVL.gone/3");
+            Ui.Run(() => Ui.ClickMenu(_ps, "Properties"), dlg =>
+            {
+                Ui.Find<TextBox>(dlg, "name").Text = "Drive";
+                Ui.Click(dlg, "ok");
+            });
+
+            Assert.Equal("Drive", _ps.Text);
+            Assert.Equal(new[] { _count.GetAttribute("id") + "/PLC_PRG.counter/9" }, SignalTypeMaps());
+        }
+
+        [Fact]
+        public void After_a_connection_error_OK_saves_the_new_address_and_keeps_the_maps()
         {
             AddSignalTypeMap(_count.GetAttribute("id") + "/PLC_PRG.counter/9");
             XmlHelper.SetParam(_ps.XmlRep, "port", "string", "1");
@@ -130,10 +147,14 @@ namespace Plc3.Tests
                 box => Assert.Equal(Resource.ErrorConnect, Ui.MessageText(box)),
                 dlg =>
                 {
+                    Ui.Find<TextBox>(dlg, "port").Text = _controller.Port.ToString();
                     Ui.Click(dlg, "ok");
-                    Assert.True(dlg.Visible);
                 });
+            Assert.Equal(_controller.Port.ToString(), XmlHelper.GetParam(_ps.XmlRep, "port"));
             Assert.Equal(new[] { _count.GetAttribute("id") + "/PLC_PRG.counter/9" }, SignalTypeMaps());
+
+            Ui.Run(() => Ui.ClickMenu(_ps, "Properties"), dlg =>
+                Assert.Equal("count", ((OutItem)Ui.Row(Ui.Find<TreeView>(dlg, "variableView"), "PLC_PRG.counter").Tag).SignalName));
         }
 
         [Fact]
