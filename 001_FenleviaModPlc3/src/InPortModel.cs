@@ -198,29 +198,23 @@ namespace Fenlevia.Mod.Plc3
         // the empty ancestor entries, keeps the item defaults.
         var xmlElement = _active[si.Name] as System.Xml.XmlElement;
         var saved = _active[si.Name] as InPortItem;
+        var item = new InPortItem(si, parent, _active, true);
         if (xmlElement != null)
         {
-          var item = new InPortItem(si, parent, _active, true);
           item.Unit = XmlHelper.GetParam(xmlElement, "unit");
           item.Comment = XmlHelper.GetParam(xmlElement, "comment");
           item.Min = XmlHelper.GetParamDouble(xmlElement, "physMin");
           item.Max = XmlHelper.GetParamDouble(xmlElement, "physMax");
           _active[si.Name] = xmlElement;
-          AddItem(items, item);
         }
         else if (saved != null)
         {
-          var item = new InPortItem(si, parent, _active, true);
           item.Unit = saved.Unit;
           item.Comment = saved.Comment;
           item.Min = saved.Min;
           item.Max = saved.Max;
-          AddItem(items, item);
         }
-        else
-        {
-          AddItem(items, new InPortItem(si, parent, _active, true));
-        }
+        AddItem(items, item);
         return si.NextSymbol;
       }
       else if (_activeOnly)
