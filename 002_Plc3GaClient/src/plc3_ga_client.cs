@@ -198,6 +198,8 @@ namespace Plc3.Ga.Client
 
         public void Open(string host, int port)
         {
+            // A handle held from an earlier Open is released first.
+            Close();
             _handle = Plc3GaClient_open(host, port);
             // IsOpen checks both a non-zero handle and the native connection state. The host and
             // port are stored only after this check passes, so after a failed attempt they keep
@@ -294,9 +296,9 @@ namespace Plc3.Ga.Client
 
         public void Close()
         {
-            // Closing is skipped when the handle is zero or the connection reports not connected.
-            // In either case the handle is left unchanged.
-            if (IsOpen == false)
+            // Closing is skipped only when the handle is zero; a handle whose connection dropped
+            // is released too.
+            if (_handle == IntPtr.Zero)
                 return;
 
             Plc3GaClient_close(_handle);

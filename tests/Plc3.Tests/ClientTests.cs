@@ -34,6 +34,20 @@ namespace Plc3.Tests
             Assert.False(handler.IsOpen);
             Assert.Throws<Exception>(() => handler.Open("127.0.0.1", 1));
             Assert.False(handler.IsOpen);
+
+            // Opening again releases the earlier connection, and Close releases one that dropped.
+            using (Controller other = new Controller())
+            {
+                int files = Directory.GetFileSystemEntries("/proc/self/fd").Length;
+                handler.Open("127.0.0.1", other.Port);
+                handler.Open("127.0.0.1", other.Port);
+                handler.Close();
+                Assert.Equal(files, Directory.GetFileSystemEntries("/proc/self/fd").Length);
+                handler.Open("127.0.0.1", other.Port);
+            }
+            Assert.Equal(DeviceState.StatusInvalid, handler.DeviceState);
+            handler.Close();
+            Assert.Equal(0, handler.VariableCount);
         }
 
         [Fact]
