@@ -129,6 +129,7 @@ namespace Fenlevia.Mod.Plc3
             {
                 Document.Modified = true;
             }
+            dlg.Dispose();
 
             Site.Cursor = Cursors.Default;
         }

@@ -147,6 +147,7 @@ namespace Fenlevia.Mod.Plc3
                 Document.Modified = true;
                 UpdateAllPSData();
             }
+            dlg.Dispose();
         }
 
         /// <summary>
@@ -332,8 +333,8 @@ namespace Fenlevia.Mod.Plc3
             foreach (XmlElement signalNode in signalListNode)
             {
                 // Data types BitSize does not list count as 0 bits, so they add nothing to the
-                // size.
-                wireLen += this.BitSize((SignalDataType)((int)XmlHelper.GetParamNumber(signalNode, "valueDataType")));
+                // size. A reference is read through the signal it names.
+                wireLen += this.BitSize((SignalDataType)((int)XmlHelper.GetParamNumber(Document.GetSignal(signalNode), "valueDataType")));
             }
 
             int byteLen = wireLen / 8;

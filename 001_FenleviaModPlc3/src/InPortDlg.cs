@@ -173,8 +173,8 @@ namespace Fenlevia.Mod.Plc3
 
         /// <summary>
         /// Marks as active only those signals whose variable the symbol manager still finds. A port
-        /// without a signal list gives an empty set, and two signals on the same variable make Add
-        /// throw.
+        /// without a signal list gives an empty set, and of two signals on the same variable the
+        /// later one is kept.
         /// </summary>
         private InPortModel LoadModel() 
         {
@@ -194,7 +194,7 @@ namespace Fenlevia.Mod.Plc3
                                 
                 string id = XmlHelper.GetParam(xmlSig, "variable");
                 if (_symbolManager.Find(id) != null)
-                    _activeSignals.Add(id, xmlSig);
+                    _activeSignals[id] = xmlSig;
                 
             }
             return new InPortModel(_adsClient, _symbolManager, _activeSignals);
@@ -250,11 +250,11 @@ namespace Fenlevia.Mod.Plc3
             //удаляем сигналы, которые не были отмечены для вывода
             for(int i = 0; i < _port.SignalList.ChildNodes.Count; i++)
             {
-                // Every child element that was not kept or created above is removed from the
-                // document.
+                // Every child element whose signal was not kept or created above is removed from
+                // the document; a reference is kept with the signal it names.
                 XmlElement xmlSig = _port.SignalList.ChildNodes[i] as XmlElement;
                 if(xmlSig != null)
-                    if (!signals.ContainsKey(xmlSig))
+                    if (!signals.ContainsKey(_doc.GetSignal(xmlSig)))
                     {
                         _doc.RemoveXmlObject(xmlSig);
                         // Stepped back so that, once the removed element leaves ChildNodes, the

@@ -17,6 +17,8 @@ namespace Fenlevia.Mod.Plc3
     string _comment;
     Dictionary<String, Object> _list;
     InPortItem _parent;
+    static readonly Bitmap StructIcon = Resource.Struct.ToBitmap();
+    static readonly Bitmap VariableIcon = Resource.Variable.ToBitmap();
 
     public InPortItem(VariableInfo si, InPortItem parent, Dictionary<String, Object> list, bool active)
     {
@@ -61,8 +63,8 @@ namespace Fenlevia.Mod.Plc3
       get 
       {
         if (_si.Datatype == DataTypeId.ADST_BIGTYPE)
-          return Resource.Struct.ToBitmap();
-        return Resource.Variable.ToBitmap(); 
+          return StructIcon;
+        return VariableIcon;
       }
     }
 

@@ -106,6 +106,7 @@ namespace Fenlevia.Mod.Plc3
       Site.Cursor = Cursors.WaitCursor;
       var iPortDgl = new InPortDlg(port, Document, XmlRep);
       iPortDgl.ShowDialog();
+      iPortDgl.Dispose();
       Site.Cursor = Cursors.Default;
     }
 
@@ -161,6 +162,7 @@ namespace Fenlevia.Mod.Plc3
       {
         Text = XmlHelper.GetParam(XmlRep, "name");
       }
+      form.Dispose();
     }
     public override void OnHelpRequested()
     {

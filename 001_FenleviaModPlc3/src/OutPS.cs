@@ -124,6 +124,7 @@ namespace Fenlevia.Mod.Plc3
 				// dialog returns OK.
 				Text = XmlHelper.GetParam(XmlRep, "name");
 			}
+			propertiesForm.Dispose();
 
             ((Control)Site).Cursor = Cursors.Default;
         }

@@ -112,7 +112,10 @@ namespace Fenlevia.Mod.Plc3
             else
             {
                 for (int i = 0; i < Count; i++)
-                    array.SetValue(_client.GetVariable(i), (i + index));
+                {
+                    Variable variable = _client.GetVariable(i);
+                    array.SetValue(new VariableInfo(null, variable, new MemoryIndex(variable)), (i + index));
+                }
             }
         }
 

@@ -173,7 +173,7 @@ namespace Fenlevia.Mod.Plc3
 
         /// <summary>
         /// Resolves the index-th member of a composite at childMemInfo. For an array type, index is
-        /// ignored and the first element is returned.
+        /// added to the first dimension's lower bound.
         /// </summary>
         internal VariableInfo GetSymbolAt(MemoryIndex childMemInfo, Variable firstChild, int index)
         {
@@ -190,7 +190,7 @@ namespace Fenlevia.Mod.Plc3
                 case DataType.ADST_ARRAY:
                     var childPath = new List<int>();
                     Dimension dim = firstChild.DimensionAt(0);
-                    childPath.Add(dim.From);
+                    childPath.Add(dim.From + index);
                     childMemInfo.Offset += ElementOffsetByPath(childPath);
                     childMemInfo.Size = ArrayDimSize(firstChild, childPath.Count);
                     return new VariableInfo(this, firstChild, childMemInfo, childPath);
@@ -457,16 +457,17 @@ namespace Fenlevia.Mod.Plc3
         private string FormatArrayTypeString()
         {
             string ret = "ARRAY";
+            Variable variable = GetBaseVariable(_variable);
 
-            for (int i = 0; i < _variable.Dimensions; i++)
+            for (int i = 0; i < variable.Dimensions; i++)
             {
-                Dimension index = _variable.DimensionAt(i);
+                Dimension index = variable.DimensionAt(i);
                 ret += (i == 0 ? "[" : "") + index.From + ".." + index.To + ",";
             }
 
             ret = ret.TrimEnd(',');
             ret += "] OF ";
-            ret += _variable.ChildAt(0).DataType.ToString();
+            ret += variable.ChildAt(0).DataType.ToString();
 
             return ret;
         }
@@ -487,8 +488,8 @@ namespace Fenlevia.Mod.Plc3
             uint dimOffset = 0;
             for (int i = 0; i < path.Count; i++)
             {
-                Dimension index = _variable.DimensionAt(i);
-                dimOffset += ArrayDimSize(this._variable, i + 1) * (uint)(path[i] - index.From);
+                Dimension index = base_variable.DimensionAt(i);
+                dimOffset += ArrayDimSize(base_variable, i + 1) * (uint)(path[i] - index.From);
             }
 
             return dimOffset;
@@ -531,13 +532,14 @@ namespace Fenlevia.Mod.Plc3
             switch (variable.DataType)
             {
                 case DataType.ADST_ARRAY:
-                    // Only a path one longer than Dimensions reaches the element type. A fully
-                    // indexed path yields object.
-                    if (path.Count == variable.Dimensions + 1)
+                    // A fully indexed path reaches the element type; a partly indexed one yields
+                    // object.
+                    if (path.Count == variable.Dimensions)
                         return GetTypeNode(variable.ChildAt(0), path);
                     return typeof(object);
                 case DataType.ADST_ARRAYOFSTRUCT:
                     return GetTypeNode(variable.ChildAt(0), path);
+                case DataType.ADST_STRUCT:
                 case DataType.ADST_FB_INSTANCE:
                     return typeof(object);
                 case DataType.ADST_STRING:
@@ -571,6 +573,10 @@ namespace Fenlevia.Mod.Plc3
                     return typeof(float);
                 case DataType.ADST_REAL64:
                     return typeof(double);
+                case DataType.ADST_TIME:
+                case DataType.ADST_TOD:
+                    return typeof(TimeSpan);
+                case DataType.ADST_DATE:
                 case DataType.ADST_DT:
                     return typeof(DateTime);
                 default:

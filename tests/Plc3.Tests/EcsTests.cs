@@ -178,6 +178,14 @@ namespace Plc3.Tests
             Assert.Equal(3, XmlHelper.GetParamNumber(_out.XmlRep, "inSize"));
             Assert.Equal(5, XmlHelper.GetParamNumber(_out.XmlRep, "outSize"));
 
+            // A port list of references to signals owned elsewhere counts the signals they name.
+            XmlElement references = _doc.CreateSignalList();
+            foreach (XmlElement signal in _out.InputPorts[0].SignalList)
+                references.AppendChild(_doc.Xml.CreateElement("signalRef")).InnerText = signal.GetAttribute("id");
+            _out.InputPorts[0].SignalList = references;
+            _in.OnSaveXml();
+            Assert.Equal(5, XmlHelper.GetParamNumber(_in.XmlRep, "outSize"));
+
             XmlHelper.SetParamNumber(_out.XmlRep, "channel", "uint32_t", 1);
             _in.OnSaveXml();
             Assert.Equal(0, XmlHelper.GetParamNumber(_in.XmlRep, "outSize"));

@@ -156,13 +156,20 @@ namespace Plc3.Tests
             _doc.Add(outPs);
             _doc.Connect(OutPort, outPs.InputPorts[0]);
             XmlHelper.SetParam(outPs.XmlRep, "signalTypeMap", "string", y.GetAttribute("id") + "/GVL.speed/3");
+            XmlElement elsewhere = Ui.AddSignal(_doc, _doc.Xml.DocumentElement, "speed", SignalDataType.Float);
+            XmlHelper.SetParam(elsewhere, "variable", "string", "GVL.speed");
+            XmlElement reference = _doc.Xml.CreateElement("signalRef");
+            reference.InnerText = elsewhere.GetAttribute("id");
+            OutPort.SignalList.AppendChild(reference);
 
             Ui.Run(() => _ps.OnPortDoubleClick(OutPort), dlg =>
             {
                 Assert.True(Ui.Row(Ui.Find<TreeView>(dlg, "variableView"), "PLC_PRG.axis.pos.y").Checked);
+                Assert.True(Ui.Row(Ui.Find<TreeView>(dlg, "variableView"), "GVL.speed").Checked);
                 Ui.Click(dlg, "ok");
             });
 
+            Assert.Same(reference, OutPort.SignalList.LastChild);
             Assert.Same(y, Signal("PLC_PRG.axis.pos.y"));
             Assert.Equal(100, XmlHelper.GetParamDouble(y, "samplerate"));
             outPs.UpdateSignalList();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Fenlevia.Mod.Plc3;
 using Plc3.Ga.Client;
@@ -17,6 +18,8 @@ namespace Plc3.Tests
 
         public SymbolTests()
         {
+            // A UDT whose type is an array: its only child is the array type.
+            File.AppendAllText(_controller.TableFile, "0 GVL.table UDT 12 112 base=0x7FFFFFFF access=8\n1 - ARRAY 12 0 dims=1..3\n2 - DINT 4 0\n");
             _client = new Handler("127.0.0.1", _controller.Port);
             _symbols = new SymbolManager(_client);
             foreach (VariableInfo top in _symbols)
@@ -54,6 +57,8 @@ namespace Plc3.Tests
         [InlineData("GVL.maxSpeed", "LREAL", DataTypeId.ADST_REAL64, 8, int.MaxValue, 56)]
         [InlineData("GVL.recipe.steps[3]", "INT", DataTypeId.ADST_INT16, 2, int.MaxValue, 72)]
         [InlineData("GVL.drives[2].cmd", "DINT", DataTypeId.ADST_INT32, 4, int.MaxValue, 104)]
+        [InlineData("GVL.table", "ARRAY[1..3] OF ADST_INT32", DataTypeId.ADST_INT32, 12, int.MaxValue, 112)]
+        [InlineData("GVL.table[3]", "DINT", DataTypeId.ADST_INT32, 4, int.MaxValue, 120)]
         public void Walk_gives_names_types_sizes_and_offsets(string name, string type, DataTypeId datatype, int size, int group, int offset)
         {
             VariableInfo symbol = _walk[name];
@@ -78,7 +83,7 @@ namespace Plc3.Tests
             Assert.True(_walk["GVL.maxSpeed"].IsGlobalConstant);
         }
 
-        /// <summary>At(i), which the enumerator and CopyTo use, gives the walk's i-th child.</summary>
+        /// <summary>At(i), which the enumerator and CopyTo use, gives the walk's i-th child; CopyTo of the top level gives symbols too.</summary>
         [Fact]
         public void SubSymbols_give_the_same_children_as_the_walk()
         {
@@ -95,6 +100,9 @@ namespace Plc3.Tests
                     subSymbols.Cast<VariableInfo>().Select(s => s.Name + "@" + s.IndexOffset + "/" + s.Size));
                 Assert.Equal(walked.Select(s => s.Name), copied.Select(s => s.Name));
             }
+            VariableInfo[] top = new VariableInfo[_symbols.Count];
+            _symbols.CopyTo(top, 0);
+            Assert.Equal(_symbols.Cast<VariableInfo>().Select(s => s.Name), top.Select(s => s.Name));
         }
 
         [Fact]
