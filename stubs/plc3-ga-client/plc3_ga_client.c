@@ -1,6 +1,6 @@
 /*
  * Stand-in for the native PLC3 client library libplc3-ga-client, which is not here. It exports
- * every function that 002_Plc3GaClient/src/plc3_ga_client.cs imports (a C# bool is an int here,
+ * every function that Plc3.Ga.Client/src/plc3_ga_client.cs imports (a C# bool is an int here,
  * Dim is returned by value) and talks over TCP to the controller stand-in plc3_controller.c.
  *
  * The variable table comes from the controller: members give offsets relative to their parent
