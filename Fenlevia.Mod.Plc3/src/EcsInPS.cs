@@ -147,7 +147,7 @@ namespace Fenlevia.Mod.Plc3
         /// </summary>
         protected override void OnValidate(List<ValidationInfo> valInfoList)
         {
-            bool isSigListEmpty = false;
+            bool isAnyUsed = false;
             bool isAnyConnected = false;
             for (int i = 0; i < OutputPorts.Count; ++i)
             {
@@ -156,10 +156,9 @@ namespace Fenlevia.Mod.Plc3
                 if (port.Connected)
                     isAnyConnected = true;
 
-                // isSigListEmpty is set here as soon as any port holds at least one signal.
                 if (port.SignalList.ChildNodes.Count != 0)
                 {
-                    isSigListEmpty = true;
+                    isAnyUsed = true;
                     if (!port.Connected)
                     {
                         string msg = string.Format(Resource.OutPortINotCon, (i + 1).ToString(), Text);
@@ -172,7 +171,7 @@ namespace Fenlevia.Mod.Plc3
                 string msg = string.Format(Resource.OutPortNotCon, Text);
                 valInfoList.Add(new ValidationInfo(msg, ValidationInfo.InfoType.Error));
             }
-            if (!isSigListEmpty)
+            if (!isAnyUsed)
             {
                 string msg = string.Format(Resource.OutPortSigErr, Text);
                 valInfoList.Add(new ValidationInfo(msg, ValidationInfo.InfoType.Error));

@@ -222,16 +222,15 @@ namespace Fenlevia.Mod.Plc3
             EcsPS rxPs = null;
             this.GetTxRxPS(out txPS, out rxPs);
 
-            // Sizes are swapped by role: this station's "inSize" is the byte size of its
-            // receive-side partner and "outSize" that of its transmit-side partner. A station with
-            // no partner writes 0 for that side.
-            int txSignalSize = this.GetPsSignalDataSize(rxPs);
-            int rxSignalSize = this.GetPsSignalDataSize(txPS);
+            // "inSize" is the byte size of the pair's receive side and "outSize" that of its
+            // transmit side. A side without a station writes 0.
+            int inSize = this.GetPsSignalDataSize(rxPs);
+            int outSize = this.GetPsSignalDataSize(txPS);
 
             // These parameters must be written before base.OnSaveXml so the saved XML holds the
             // sizes of the current pairing.
-            XmlHelper.SetParamNumber(this.XmlRep, "inSize", "uint32_t", txSignalSize);
-            XmlHelper.SetParamNumber(this.XmlRep, "outSize", "uint32_t", rxSignalSize);
+            XmlHelper.SetParamNumber(this.XmlRep, "inSize", "uint32_t", inSize);
+            XmlHelper.SetParamNumber(this.XmlRep, "outSize", "uint32_t", outSize);
             
             base.OnSaveXml();
         }
@@ -241,8 +240,8 @@ namespace Fenlevia.Mod.Plc3
         /// </summary>
         protected void InitContextMenu()
         {
-            ToolStripSeparator toolStripSeparatorPlcName = new ToolStripSeparator();
-            ContextMenuStrip.Items.Add(toolStripSeparatorPlcName);
+            ToolStripSeparator separator = new ToolStripSeparator();
+            ContextMenuStrip.Items.Add(separator);
 
             ToolStripMenuItem mi = new ToolStripMenuItem(Resource.MenuExportConfig);
             mi.Click += new EventHandler(this.OnExportConfig);
@@ -600,8 +599,8 @@ namespace Fenlevia.Mod.Plc3
                 // The card number is shown to the user with a "CIFx" prefix, for example card 2
                 // becomes "CIFx2".
                 string cardName = "CIFx" + card.ToString();
-                string nsg = string.Format(Resource.ToManyInOutPs, Text, cardName);
-                valInfoList.Add(new ValidationInfo(nsg, ValidationInfo.InfoType.Error));
+                string msg = string.Format(Resource.ToManyInOutPs, Text, cardName);
+                valInfoList.Add(new ValidationInfo(msg, ValidationInfo.InfoType.Error));
             }
         }
     }

@@ -104,9 +104,9 @@ namespace Fenlevia.Mod.Plc3
     private void ShowPortDialog(Port port)
     {
       Site.Cursor = Cursors.WaitCursor;
-      var iPortDgl = new InPortDlg(port, Document, XmlRep);
-      iPortDgl.ShowDialog();
-      iPortDgl.Dispose();
+      var portDlg = new InPortDlg(port, Document, XmlRep);
+      portDlg.ShowDialog();
+      portDlg.Dispose();
       Site.Cursor = Cursors.Default;
     }
 

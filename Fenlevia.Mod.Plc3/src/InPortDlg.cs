@@ -18,7 +18,7 @@ namespace Fenlevia.Mod.Plc3
         #region Constructors and destructors
         private Port _port;
         private Document _doc;
-        private Handler _adsClient;
+        private Handler _client;
         private SymbolManager _symbolManager;
         private InPortModel _model;
         private XmlElement _xmlPS;
@@ -43,18 +43,18 @@ namespace Fenlevia.Mod.Plc3
             // отынем данные из контроллера
             try
             {
-                _adsClient = OpenClient(_doc, xmlPs);
-                _symbolManager = new SymbolManager(_adsClient);
+                _client = OpenClient(_doc, xmlPs);
+                _symbolManager = new SymbolManager(_client);
             }
             catch (Exception)
             {
                 // After any connection failure the dialog opens without a model. Every handler
                 // checks _model for null, so OK then does nothing.
-                if (_adsClient != null)
+                if (_client != null)
                 {
-                    _adsClient.Close();
-                    _adsClient.Dispose();
-                    _adsClient = null;
+                    _client.Close();
+                    _client.Dispose();
+                    _client = null;
                 }
                 MessageBox.Show(Resource.ErrorConnect, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
@@ -182,7 +182,7 @@ namespace Fenlevia.Mod.Plc3
             _activeSignals.Clear();
 
             if (xmlPortSigs == null)
-                return new InPortModel(_adsClient, _symbolManager, _activeSignals);
+                return new InPortModel(_client, _symbolManager, _activeSignals);
             foreach(object obj in xmlPortSigs.ChildNodes)
             {
                 //запуск из другого PS - получаем доступ к сигналу
@@ -197,7 +197,7 @@ namespace Fenlevia.Mod.Plc3
                     _activeSignals[id] = xmlSig;
                 
             }
-            return new InPortModel(_adsClient, _symbolManager, _activeSignals);
+            return new InPortModel(_client, _symbolManager, _activeSignals);
         }
 
         #endregion
@@ -280,11 +280,11 @@ namespace Fenlevia.Mod.Plc3
             FormStateHandler.Save(this, "Fenlevia.Mod.Plc3.InPortDlg");
             base.OnClosed(e);
             // Also runs after a failed connect, in which case the client is already null.
-            if (_adsClient != null)
+            if (_client != null)
             {
-                _adsClient.Close();
-                _adsClient.Dispose();
-                _adsClient = null;
+                _client.Close();
+                _client.Dispose();
+                _client = null;
             }
         }
         #endregion

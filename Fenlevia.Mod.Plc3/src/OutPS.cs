@@ -139,7 +139,7 @@ namespace Fenlevia.Mod.Plc3
         {
             base.OnValidate(valInfoList);
 
-            bool bRecord = false;
+            bool hasSignalTypeMap = false;
             for (int k = 0; k < base.XmlRep.ChildNodes.Count; k++)
             {
                 XmlElement elem = (XmlElement)base.XmlRep.ChildNodes[k];
@@ -151,13 +151,13 @@ namespace Fenlevia.Mod.Plc3
                 {
                     continue;
                 }
-                bRecord = true;
+                hasSignalTypeMap = true;
                 break;
             }
 
             // Validation only warns, so a block with no signalTypeMap entry still passes; one
             // matching entry is enough to suppress it.
-            if (!bRecord)
+            if (!hasSignalTypeMap)
             {
                 string warning = string.Format(Resource.PSSigMap, Text);
                 valInfoList.Add(

@@ -76,9 +76,9 @@ namespace Fenlevia.Mod.Plc3
             // size.
             for (int i = dim; i < dimCount; i++)
             {
-                Dimension index = variable.DimensionAt(i);
+                Dimension dimension = variable.DimensionAt(i);
                 // This unchecked uint product wraps silently if the array is very large.
-                dimSize *= (uint)(index.To - index.From + 1);
+                dimSize *= (uint)(dimension.To - dimension.From + 1);
             }
 
             return dimSize;
@@ -175,29 +175,29 @@ namespace Fenlevia.Mod.Plc3
         /// Resolves the index-th member of a composite at childMemInfo. For an array type, index is
         /// added to the first dimension's lower bound.
         /// </summary>
-        internal VariableInfo GetSymbolAt(MemoryIndex childMemInfo, Variable firstChild, int index)
+        internal VariableInfo GetSymbolAt(MemoryIndex childMemInfo, Variable variable, int index)
         {
-            switch (firstChild.DataType)
+            switch (variable.DataType)
             {
                 case DataType.ADST_STRUCT:
                 case DataType.ADST_FB_INSTANCE:
-                    Variable child = firstChild.ChildAt(index);
+                    Variable child = variable.ChildAt(index);
                     childMemInfo.Offset += child.Offset;
                     childMemInfo.Size = child.Size;
                     return new VariableInfo(this, child, childMemInfo);
                 case DataType.ADST_ARRAYOFSTRUCT:
-                    return GetSymbolAt(childMemInfo, firstChild.ChildAt(0), index);
+                    return GetSymbolAt(childMemInfo, variable.ChildAt(0), index);
                 case DataType.ADST_ARRAY:
                     var childPath = new List<int>();
-                    Dimension dim = firstChild.DimensionAt(0);
+                    Dimension dim = variable.DimensionAt(0);
                     childPath.Add(dim.From + index);
                     childMemInfo.Offset += ElementOffsetByPath(childPath);
-                    childMemInfo.Size = ArrayDimSize(firstChild, childPath.Count);
-                    return new VariableInfo(this, firstChild, childMemInfo, childPath);
+                    childMemInfo.Size = ArrayDimSize(variable, childPath.Count);
+                    return new VariableInfo(this, variable, childMemInfo, childPath);
                 default:
-                    childMemInfo.Offset += firstChild.Offset;
-                    childMemInfo.Size = firstChild.Size;
-                    return new VariableInfo(this, firstChild, childMemInfo);
+                    childMemInfo.Offset += variable.Offset;
+                    childMemInfo.Size = variable.Size;
+                    return new VariableInfo(this, variable, childMemInfo);
             }
         }
 
@@ -461,8 +461,8 @@ namespace Fenlevia.Mod.Plc3
 
             for (int i = 0; i < variable.Dimensions; i++)
             {
-                Dimension index = variable.DimensionAt(i);
-                ret += (i == 0 ? "[" : "") + index.From + ".." + index.To + ",";
+                Dimension dim = variable.DimensionAt(i);
+                ret += (i == 0 ? "[" : "") + dim.From + ".." + dim.To + ",";
             }
 
             ret = ret.TrimEnd(',');
@@ -488,8 +488,8 @@ namespace Fenlevia.Mod.Plc3
             uint dimOffset = 0;
             for (int i = 0; i < path.Count; i++)
             {
-                Dimension index = base_variable.DimensionAt(i);
-                dimOffset += ArrayDimSize(base_variable, i + 1) * (uint)(path[i] - index.From);
+                Dimension dim = base_variable.DimensionAt(i);
+                dimOffset += ArrayDimSize(base_variable, i + 1) * (uint)(path[i] - dim.From);
             }
 
             return dimOffset;
