@@ -88,7 +88,7 @@ namespace Plc3.Ga.Client
         {
             None = 0,
             IO = 1,
-            Faild = 2
+            Failed = 2
         };
 
         #region C++ INTERFACE TO plc3Ga clientlib
@@ -364,7 +364,7 @@ namespace Plc3.Ga.Client
         }
     }
 
-    internal delegate void StatusNotioficationDelegate(IntPtr client, Int32 status, IntPtr obj);
+    internal delegate void StatusNotificationDelegate(IntPtr client, Int32 status, IntPtr obj);
 
     [StructLayout(LayoutKind.Sequential)]
     internal struct Dim
@@ -379,7 +379,7 @@ namespace Plc3.Ga.Client
     /// </summary>
     public sealed class MemoryInfo
     {
-        #region C++ RMINTERFACE
+        #region C++ INTERFACE
 		[DllImport("plc3-ga-client", CallingConvention = CallingConvention.Cdecl)]
 		private static extern IntPtr Plc3GaMemInfo_create();
 
@@ -667,10 +667,10 @@ namespace Plc3.Ga.Client
         private static extern int Plc3GaMemInfoList_count(IntPtr handle);
 
         [DllImport("plc3-ga-client", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void Plc3GaMemInfoList_add(IntPtr handle, IntPtr varList);
+        private static extern void Plc3GaMemInfoList_add(IntPtr handle, IntPtr memInfo);
 
         [DllImport("plc3-ga-client", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void Plc3GaMemInfoList_remove(IntPtr handle, IntPtr varList);
+        private static extern void Plc3GaMemInfoList_remove(IntPtr handle, IntPtr memInfo);
 
         [DllImport("plc3-ga-client", CallingConvention = CallingConvention.Cdecl)]
         private static extern void Plc3GaMemInfoList_at(IntPtr handle, Int32 index);
