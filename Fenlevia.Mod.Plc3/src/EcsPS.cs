@@ -333,7 +333,7 @@ namespace Fenlevia.Mod.Plc3
             {
                 // Data types BitSize does not list count as 0 bits, so they add nothing to the
                 // size. A reference is read through the signal it names.
-                wireLen += this.BitSize((SignalDataType)((int)XmlHelper.GetParamNumber(Document.GetSignal(signalNode), "valueDataType")));
+                wireLen += this.BitSize((SignalDataType)XmlHelper.GetParamNumber(Document.GetSignal(signalNode), "valueDataType"));
             }
 
             int byteLen = wireLen / 8;
@@ -380,7 +380,7 @@ namespace Fenlevia.Mod.Plc3
 
             foreach (XmlElement signal in unSortedList)
             {
-                if ((int)XmlHelper.GetParamNumber(signal, "valueDataType") != (int)SignalDataType.Bit)
+                if (XmlHelper.GetParamNumber(signal, "valueDataType") != (int)SignalDataType.Bit)
                 {
                     sortedList.Add(signal);
                 }
@@ -388,7 +388,7 @@ namespace Fenlevia.Mod.Plc3
 
             foreach (XmlElement signal in unSortedList)
             {
-                if ((int)XmlHelper.GetParamNumber(signal, "valueDataType") == (int)SignalDataType.Bit)
+                if (XmlHelper.GetParamNumber(signal, "valueDataType") == (int)SignalDataType.Bit)
                 {
                     sortedList.Add(signal);
                 }

@@ -78,7 +78,7 @@ namespace Fenlevia.Mod.Plc3
       port.ContextMenuStrip.Tag = port; 
       ToolStripMenuItem item;
       item = new ToolStripMenuItem(Resource.MenuProperty);
-      item.Font = new Font("Tahoma", (float)8.25, FontStyle.Bold);
+      item.Font = new Font("Tahoma", 8.25f, FontStyle.Bold);
       item.Click += OnPropertyDataPort;
       item.Tag = port;
       port.ContextMenuStrip.Items.Add(item);

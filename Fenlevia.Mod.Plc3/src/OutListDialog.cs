@@ -232,7 +232,7 @@ namespace Fenlevia.Mod.Plc3
             else
             {
                 // The last element of the tree path is the OutItem of the expanded node.
-                si = ((OutItem)((object[])treePath.FullPath)[((object[])treePath.FullPath).Length - 1]).SI.FirstSubSymbol;
+                si = ((OutItem)treePath.FullPath[treePath.FullPath.Length - 1]).SI.FirstSubSymbol;
                 while (si != null)
                 {
                     si = LoadSymbol(symbols, si);
@@ -332,7 +332,7 @@ namespace Fenlevia.Mod.Plc3
 
         public override bool IsLeaf(TreePath treePath)
         {
-            return ((OutItem)((object[])treePath.FullPath)[((object[])treePath.FullPath).Length - 1]).SI.FirstSubSymbol == null;
+            return ((OutItem)treePath.FullPath[treePath.FullPath.Length - 1]).SI.FirstSubSymbol == null;
         }
 
         /// <summary>

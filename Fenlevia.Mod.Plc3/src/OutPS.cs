@@ -6,7 +6,6 @@ using System.Xml;
 using Fenlevia.Scheme.Sdk;
 using Fenlevia.Scheme.Sdk.Ui;
 using Fenlevia.Utils;
-using Fenlevia.Mod.Plc3;
 
 namespace Fenlevia.Mod.Plc3
 {
@@ -111,7 +110,7 @@ namespace Fenlevia.Mod.Plc3
 		/// </summary>
         protected override void OnProperties(object sender, EventArgs e)
         {
-            ((Control)Site).Cursor = Cursors.WaitCursor;
+            Site.Cursor = Cursors.WaitCursor;
 
             // Only the first input port's signals are offered, as the block is given a single
             // input.
@@ -126,7 +125,7 @@ namespace Fenlevia.Mod.Plc3
 			}
 			propertiesForm.Dispose();
 
-            ((Control)Site).Cursor = Cursors.Default;
+            Site.Cursor = Cursors.Default;
         }
 
         /// <summary>

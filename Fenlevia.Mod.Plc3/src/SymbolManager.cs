@@ -94,7 +94,7 @@ namespace Fenlevia.Mod.Plc3
 
         public object SyncRoot
         {
-            get { return _parent != null ? (object)_parent : (object)_client; }
+            get { return _parent != null ? (object)_parent : _client; }
         }
 
         public bool IsSynchronized
