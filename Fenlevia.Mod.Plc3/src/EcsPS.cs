@@ -163,8 +163,7 @@ namespace Fenlevia.Mod.Plc3
                 return;
             }
 
-            string file = showDlg.FileName;
-            ExportConfigToESI(file);
+            ExportConfigToESI(showDlg.FileName);
         }
 
         public override void OnDefaultInit()
@@ -374,8 +373,7 @@ namespace Fenlevia.Mod.Plc3
             // order fixes the relative order inside each group.
             foreach (XmlElement xmlSignalRef in xmlSignalList.ChildNodes)
             {
-                XmlElement xmlSignal = Document.GetSignal(xmlSignalRef);
-                unSortedList.Add(xmlSignal);
+                unSortedList.Add(Document.GetSignal(xmlSignalRef));
             }
 
             foreach (XmlElement signal in unSortedList)

@@ -113,8 +113,7 @@ namespace Fenlevia.Mod.Plc3
     protected void OnPropertyDataPort(object sender, EventArgs e)
     {
       var menuItem = (ToolStripMenuItem)sender;
-      var port = (Port)menuItem.Tag;
-      ShowPortDialog(port);
+      ShowPortDialog((Port)menuItem.Tag);
     }
 
     /// <summary>

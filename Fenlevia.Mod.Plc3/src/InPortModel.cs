@@ -71,8 +71,7 @@ namespace Fenlevia.Mod.Plc3
         {
           if (String.IsNullOrEmpty(item) == false)
           {
-            String val = "";
-            _active.Add(item, val);
+            _active.Add(item, "");
           }
         }
       }

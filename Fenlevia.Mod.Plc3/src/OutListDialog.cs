@@ -226,7 +226,7 @@ namespace Fenlevia.Mod.Plc3
             {
                 foreach (VariableInfo info in _loader)
                 {
-                    si = LoadSymbol(symbols, info);
+                    LoadSymbol(symbols, info);
                 }
             }
             else
@@ -287,11 +287,7 @@ namespace Fenlevia.Mod.Plc3
         {
             if (_active.ContainsKey(si.Name))
             {
-                XmlElement childSignal = _active[si.Name];
-
-                OutItem item = new OutItem(si, _active, childSignal);
-
-                AddItem(items, item);
+                AddItem(items, new OutItem(si, _active, _active[si.Name]));
                 return si.NextSymbol;
             }
 

@@ -87,11 +87,9 @@ namespace Fenlevia.Mod.Plc3
                 {
                     continue;
                 }
-                uint signalId;
                 // Mapping text starts with the signal id before the first '/'; Convert.ToUInt32
                 // throws if that part is not a whole non-negative number.
-                string signalIdStr = elem.InnerText.Split('/')[0];
-                signalId = Convert.ToUInt32(signalIdStr);
+                uint signalId = Convert.ToUInt32(elem.InnerText.Split('/')[0]);
                 // A mapping is kept only while some input port still carries its signal; removing
                 // it here keeps stale ids out of the saved XML.
                 if (!base.IsSignalInPortsAvailable(signalId))
