@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using Fenlevia.Scheme.Sdk;
 
 namespace Fenlevia.Mod.Plc3
 {
@@ -89,8 +90,8 @@ namespace Fenlevia.Mod.Plc3
     }
 
     /// <summary>
-    /// Maps the controller data type to a numeric code. Types not listed, including structures,
-    /// give 0.
+    /// Maps the controller data type to its SignalDataType code. Types not listed, including
+    /// structures, give 0.
     /// </summary>
     public int ValueDataType
     {
@@ -98,17 +99,17 @@ namespace Fenlevia.Mod.Plc3
       {
         switch (_si.Datatype)
         {
-          case DataTypeId.ADST_INT8: return 5;
-          case DataTypeId.ADST_UINT8: return 4;
-          case DataTypeId.ADST_INT16: return 7;
-          case DataTypeId.ADST_UINT16: return 6;
-          case DataTypeId.ADST_INT32: return 9;
-          case DataTypeId.ADST_UINT32: return 8;
-          case DataTypeId.ADST_INT64: return 11;
-          case DataTypeId.ADST_UINT64: return 10;
-          case DataTypeId.ADST_REAL32: return 3;
-          case DataTypeId.ADST_REAL64: return 2;
-          case DataTypeId.ADST_BIT: return 1;
+          case DataTypeId.ADST_INT8: return (int)SignalDataType.Int8;
+          case DataTypeId.ADST_UINT8: return (int)SignalDataType.UInt8;
+          case DataTypeId.ADST_INT16: return (int)SignalDataType.Int16;
+          case DataTypeId.ADST_UINT16: return (int)SignalDataType.UInt16;
+          case DataTypeId.ADST_INT32: return (int)SignalDataType.Int32;
+          case DataTypeId.ADST_UINT32: return (int)SignalDataType.UInt32;
+          case DataTypeId.ADST_INT64: return (int)SignalDataType.Int64;
+          case DataTypeId.ADST_UINT64: return (int)SignalDataType.UInt64;
+          case DataTypeId.ADST_REAL32: return (int)SignalDataType.Float;
+          case DataTypeId.ADST_REAL64: return (int)SignalDataType.Double;
+          case DataTypeId.ADST_BIT: return (int)SignalDataType.Bit;
         }
         return 0;
       }

@@ -176,7 +176,7 @@ namespace Fenlevia.Mod.Plc3
       }
       else if (_memoryType == MemoryType.Global)
       {
-        if (item.SI.IndexGroup == 2147483647)
+        if (item.SI.IndexGroup == Int32.MaxValue)
         {
           if (item.SI.IsGlobalConstant == false)
           {

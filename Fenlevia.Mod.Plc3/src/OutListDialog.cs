@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
+using Fenlevia.Scheme.Sdk;
 using Fenlevia.Utils;
 using Fenlevia.Visual.Tree.Tree;
 using Plc3.Ga.Client;
@@ -79,8 +80,8 @@ namespace Fenlevia.Mod.Plc3
         }
 
         /// <summary>
-        /// Module-specific value type codes. -1 marks types that cannot be linked directly, which
-        /// makes IsPrimitiv false.
+        /// SignalDataType codes. -1 marks types that cannot be linked directly, which makes
+        /// IsPrimitiv false.
         /// </summary>
         public int ValueDataType
         {
@@ -89,27 +90,27 @@ namespace Fenlevia.Mod.Plc3
                 switch (_si.Datatype)
                 {
                     case DataTypeId.ADST_INT8:
-                        return 5;
+                        return (int)SignalDataType.Int8;
                     case DataTypeId.ADST_UINT8:
-                        return 4;
+                        return (int)SignalDataType.UInt8;
                     case DataTypeId.ADST_INT16:
-                        return 7;
+                        return (int)SignalDataType.Int16;
                     case DataTypeId.ADST_UINT16:
-                        return 6;
+                        return (int)SignalDataType.UInt16;
                     case DataTypeId.ADST_INT32:
-                        return 9;
+                        return (int)SignalDataType.Int32;
                     case DataTypeId.ADST_UINT32:
-                        return 8;
+                        return (int)SignalDataType.UInt32;
                     case DataTypeId.ADST_INT64:
-                        return 11;
+                        return (int)SignalDataType.Int64;
                     case DataTypeId.ADST_UINT64:
-                        return 10;
+                        return (int)SignalDataType.UInt64;
                     case DataTypeId.ADST_REAL32:
-                        return 3;
+                        return (int)SignalDataType.Float;
                     case DataTypeId.ADST_REAL64:
-                        return 2;
+                        return (int)SignalDataType.Double;
                     case DataTypeId.ADST_BIT:
-                        return 1;
+                        return (int)SignalDataType.Bit;
                     default:
                         return -1;
                 }
@@ -178,7 +179,7 @@ namespace Fenlevia.Mod.Plc3
         private Dictionary<string, XmlElement> _active;
         private string _filter = null;
         private bool _assignedOnly = false;
-        private MemoryType _memoryType = 0;
+        private MemoryType _memoryType = MemoryType.All;
 
         public OutModel(Handler client, SymbolManager loader, Dictionary<string, XmlElement> active)
         {
@@ -243,11 +244,11 @@ namespace Fenlevia.Mod.Plc3
         }
 
         /// <summary>
-        /// MemoryType 0 means no filter. The other modes test the group codes that Section uses.
+        /// MemoryType.All means no filter. The other modes test the group codes that Section uses.
         /// </summary>
         private void AddItem(List<OutItem> items, OutItem item)
         {
-            if (_memoryType == 0)
+            if (_memoryType == MemoryType.All)
             {
                 items.Add(item);
                 return;
