@@ -82,7 +82,7 @@ namespace Fenlevia.Mod.Plc3
             variableView.NodeControls.Add(nodeComment);
             variableView.NodeControls.Add(nodeSection);
             variableView.NodeControls.Add(nodeOffset);
-            variableView.GridLineStyle = Fenlevia.Visual.Tree.Tree.GridLineStyle.Horizontal | Fenlevia.Visual.Tree.Tree.GridLineStyle.Vertical; ;
+            variableView.GridLineStyle = Fenlevia.Visual.Tree.Tree.GridLineStyle.Horizontal | Fenlevia.Visual.Tree.Tree.GridLineStyle.Vertical;
             
             int col = 0;
 
@@ -96,7 +96,6 @@ namespace Fenlevia.Mod.Plc3
             nodeName.DisplayHiddenContentInToolTip = true;
 
             nodeName.ParentColumn = variableView.Columns[col++];
-            nodeName.Trimming = StringTrimming.EllipsisCharacter;
 
             nodeDataType.DataPropertyName = "DataType";
             nodeDataType.EditEnabled = false;
